@@ -1,0 +1,11 @@
+using System;
+
+public sealed class ArgumentsEventArgs : EventArgs
+{
+    public string[] Arguments;
+
+    public ArgumentsEventArgs(string[] arguments)
+    {
+        Arguments = arguments;
+    }
+}
