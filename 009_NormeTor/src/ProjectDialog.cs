@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows.Forms;
 using PhotoshopCSApp;
-using Daminion.LanguageManager;
 
 public sealed class ProjectDialog : Form
 {

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Text;
-using Daminion.LanguageManager;
 using PhotoshopCSApp;
 using PhotoshopWrapper;
 

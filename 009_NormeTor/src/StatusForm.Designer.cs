@@ -1,5 +1,7 @@
 using System.ComponentModel;
 using Microsoft.Win32;
+using System.Drawing;
+using System.Windows.Forms;
 
 sealed partial class StatusForm
 {
@@ -8,6 +10,64 @@ sealed partial class StatusForm
     private System.Windows.Forms.Label titleLabel;
     private System.Windows.Forms.Label messageLabel;
     private CredentialsPanel credentialsPanel;
+
+    private void InitializeComponent()
+    {
+        titleLabel = new Label();
+        messageLabel = new Label();
+        credentialsPanel = new CredentialsPanel();
+        okBtn = new Button();
+        this.SuspendLayout();
+        // 
+        // titleLabel
+        // 
+        titleLabel.AutoSize = true;
+        titleLabel.Font = new Font(Font, FontStyle.Bold);
+        titleLabel.Location = new Point(14, 14);
+        titleLabel.Name = "titleLabel";
+        titleLabel.Size = new Size(0, 16);
+        titleLabel.TabIndex = 0;
+        // 
+        // messageLabel
+        // 
+        messageLabel.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+        messageLabel.Location = new Point(14, 40);
+        messageLabel.Name = "messageLabel";
+        messageLabel.Size = new Size(424, 72);
+        messageLabel.TabIndex = 1;
+        // 
+        // credentialsPanel
+        // 
+        credentialsPanel.Location = new Point(14, 118);
+        credentialsPanel.Name = "credentialsPanel";
+        credentialsPanel.TabIndex = 2;
+        // 
+        // okBtn
+        // 
+        okBtn.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+        okBtn.DialogResult = DialogResult.OK;
+        okBtn.Location = new Point(333, 402);
+        okBtn.Name = "okBtn";
+        okBtn.Size = new Size(105, 32);
+        okBtn.TabIndex = 3;
+        okBtn.Text = "OK";
+        okBtn.UseVisualStyleBackColor = true;
+        // 
+        // StatusForm
+        // 
+        AcceptButton = okBtn;
+        ClientSize = new Size(452, 448);
+        this.Controls.Add(titleLabel);
+        this.Controls.Add(messageLabel);
+        this.Controls.Add(credentialsPanel);
+        this.Controls.Add(okBtn);
+        FormBorderStyle = FormBorderStyle.FixedDialog;
+        MaximizeBox = false;
+        MinimizeBox = false;
+        this.Name = "StatusForm";
+        this.ResumeLayout(false);
+        this.PerformLayout();
+    }
 
     protected override void Dispose(bool disposing)
     {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Daminion.LanguageManager;
 using Microsoft.Win32;
 using PhotoshopCSApp;
 
