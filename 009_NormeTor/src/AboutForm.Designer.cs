@@ -17,7 +17,7 @@ sealed partial class AboutForm
         {
             this.Text += " (demo)";
         }
-        PhotoshopWrapper.PhotoshopWrapperManager.Init("^(\\w*)(_\\w*)*$");
+        PhotoshopWrapper.PhotoshopWrapperManager.Init(Application.StartupPath);
     }
     private void InitializeComponent()
     {

@@ -44,6 +44,7 @@ internal static class StringResources
                 Assembly callingAssembly = Assembly.GetCallingAssembly();
                 state = 1610370;
                 Stream manifestResourceStream = executingAssembly.GetManifestResourceStream("\u2005\u2008\u2002\u2001\u2008\u2001\u2008\u2003\u2007\u2004\u200a");
+                if (manifestResourceStream == null) return id.ToString();
                 int index = 1;
                 StackTrace trace = new StackTrace(index, false);
                 state ^= 6470 | index;

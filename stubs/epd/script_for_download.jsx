@@ -1,0 +1,1 @@
+RVw5T8g8Mjgk3JsjC+cvlA==
