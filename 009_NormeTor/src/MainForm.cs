@@ -563,7 +563,7 @@ public sealed class MainForm : Form
             UpdateNameInTable( filename, true );
 
             progressBar.Value ++;
-            labelStatus.Text = string.Format( LanguageManager.LM.Get()["IDS_UPDATING_MSG_REPAIRING_FILES_3"], progressBar.Value, progressBar.Maximum ); ;
+            labelStatus.Text = string.Format( LanguageManager.LM.Get()["StatusBar.Progress"], progressBar.Value, progressBar.Maximum ); ;
             // Pumps messages so a Stop click can set _cancelled. The flag is only read at the top
             // of the loop, so a file that has already started always finishes.
             Application.DoEvents();
@@ -737,30 +737,30 @@ public sealed class MainForm : Form
 
     private void UpdateTexts()
     {
-        labelProjectFolder.Text = LanguageManager.LM.Get()["IDS_LABEL_PROJECT_FOLDER"];
-        labelAddProject.Text = LanguageManager.LM.Get()["IDS_LABEL_ADD_PROJECT"];
-        labelEditProject.Text = LanguageManager.LM.Get()["IDS_LABEL_EDIT_PROJECT"];
-        labelRemoveProject.Text = LanguageManager.LM.Get()["IDS_LABEL_REMOVE_PROJECT"];
+        labelProjectFolder.Text = LanguageManager.LM.Get()["Main.ProjectsLabel.Text"];
+        labelAddProject.Text = LanguageManager.LM.Get()["Main.AddLabel.Text"];
+        labelEditProject.Text = LanguageManager.LM.Get()["Main.EditLabel.Text"];
+        labelRemoveProject.Text = LanguageManager.LM.Get()["Main.RemoveLabel.Text"];
 
-        listViewPSD.Columns[1].Text = LanguageManager.LM.Get()["IDS_COLUMN_PSD_FILES"];
+        listViewPSD.Columns[1].Text = LanguageManager.LM.Get()["Main.FileListViewColumn.PSDFiles"];
 
-        labelNoPSD.Text = LanguageManager.LM.Get()["IDS_LABEL_NO_FILES_MATCH"];
+        labelNoPSD.Text = LanguageManager.LM.Get()["Main.InfoLabel.Text"];
 
-        tabStrip.Tabs[0].Text = LanguageManager.LM.Get()["IDS_TAB_HELP"];
-        tabStrip.Tabs[1].Text = LanguageManager.LM.Get()["IDS_TAB_FILES"];
-        tabStrip.Tabs[2].Text = LanguageManager.LM.Get()["IDS_TAB_RESULTS"];
+        tabStrip.Tabs[0].Text = LanguageManager.LM.Get()["Main.TabStrip.Tabs[0].Text"];
+        tabStrip.Tabs[1].Text = LanguageManager.LM.Get()["Main.TabStrip.Tabs[1].Text"];
+        tabStrip.Tabs[2].Text = LanguageManager.LM.Get()["Main.TabStrip.Tabs[2].Text"];
 
-        buttonHelp.Text = LanguageManager.LM.Get()["IDS_LINKER_BUTTON_HELP"];
-        buttonUpdate.Text = LanguageManager.LM.Get()["IDS_LINKER_BUTTON_UPDATE"];
-        buttonCancel.Text = LanguageManager.LM.Get()["IDS_LINKER_BUTTON_CANCEL"];
-        buttonStop.Text = LanguageManager.LM.Get()["IDS_LINKER_BUTTON_STOP_UPDATING"];
+        buttonHelp.Text = LanguageManager.LM.Get()["Main.UpdateButton.Text"];
+        buttonUpdate.Text = LanguageManager.LM.Get()["Main.UpdateAllButton.Text"];
+        buttonCancel.Text = LanguageManager.LM.Get()["Close"];
+        buttonStop.Text = LanguageManager.LM.Get()["Cancel"];
 
-        labelStatus.Text = LanguageManager.LM.Get()["IDS_UPDATING_MSG_READY"];
+        labelStatus.Text = LanguageManager.LM.Get()["Ready"];
 
-        labelHelpTitle.Text = LanguageManager.LM.Get()["IDS_LABEL_SMART_OBJECT_LINKER_TITLE"];
-        labelHelpSubtitle.Text = LanguageManager.LM.Get()["IDS_LABEL_SMART_OBJECT_LINKER_SUBTITLE"];
-        rtbHelpDescription.Text = LanguageManager.LM.Get()["IDS_LABEL_SMART_OBJECT_LINKER_DESCRIPTION"];
-        labelImgHelp.Text = LanguageManager.LM.Get()["IDS_LABEL_SMART_OBJECT_LINKER_IMAGE_TEXT"];
+        labelHelpTitle.Text = LanguageManager.LM.Get()["Main.GettingStartedLabel.Text"];
+        labelHelpSubtitle.Text = LanguageManager.LM.Get()["Main.CreateNewProjectLabel.Text"];
+        rtbHelpDescription.Text = LanguageManager.LM.Get()["Main.LinkToExternalFilesBox.Text"];
+        labelImgHelp.Text = LanguageManager.LM.Get()["Main.UpdateAllLabel.Text"];
     }
 
     /// <summary>
@@ -940,8 +940,8 @@ public sealed class MainForm : Form
         if(comboBox.SelectedIndex >= 0)
         {
             string selectedProject = comboBox.SelectedItem.ToString();
-            if(MessageBox.Show( string.Format( LanguageManager.LM.Get()["IDS_MSG_REMOVE_COMFIRMATION_0"], selectedProject ),
-                LanguageManager.LM.Get()["IDS_MSG_REMOVE_COMFIRMATION_TITLE"], MessageBoxButtons.YesNo ) == DialogResult.Yes)
+            if(MessageBox.Show( string.Format( LanguageManager.LM.Get()["Main.ConfirmRemoveProject"], selectedProject ),
+                LanguageManager.LM.Get()["Confirm"], MessageBoxButtons.YesNo ) == DialogResult.Yes)
             {
                 // The combo entry is removed through OnRemovedSourceImage, not here.
                 Settings.Instance.Remove( selectedProject );
@@ -1072,7 +1072,7 @@ public sealed class MainForm : Form
 
             UpdatePSDList( projectInfo );
 
-            listViewPSD.Columns[1].Text = string.Format( LanguageManager.LM.Get()["IDS_COLUMN_PSD_FILES_2"],
+            listViewPSD.Columns[1].Text = string.Format( LanguageManager.LM.Get()["Main.FileListViewColumn.PSDFilesWithCount"],
                 projectInfo.FilenameMask );
         }
         else
@@ -1081,7 +1081,7 @@ public sealed class MainForm : Form
 
             labelStatus.Text = string.Empty; // Status
 
-            listViewPSD.Columns[1].Text = LanguageManager.LM.Get()["IDS_COLUMN_PSD_FILES_3"];
+            listViewPSD.Columns[1].Text = LanguageManager.LM.Get()["Main.FileListViewColumn.PSDFiles"];
         }
 
         bool itemsExists = listViewPSD.Items.Count > 0;
@@ -1093,11 +1093,11 @@ public sealed class MainForm : Form
         if(!itemsExists)
         {
             // This status replaces the empty text set above when no project is selected.
-            labelStatus.Text = LanguageManager.LM.Get()["IDS_UPDATING_MSG_NOT_FOUND"];
+            labelStatus.Text = LanguageManager.LM.Get()["Main.StatusLabel.PSDFilesNotFound"];
         }
         else
         {
-            labelStatus.Text = string.Format( LanguageManager.LM.Get()["IDS_UPDATING_MSG_3"], listViewPSD.Items.Count );
+            labelStatus.Text = string.Format( LanguageManager.LM.Get()["Main.StatusLabel.FoundNPSDFiles"], listViewPSD.Items.Count );
         }
     }
 
@@ -1210,7 +1210,7 @@ public sealed class MainForm : Form
         listViewResults.Items.Add( string.Empty );
 
         // Counts the files whose script reported success in the last run.
-        string s = string.Format( LanguageManager.LM.Get()["IDS_UPDATING_MSG_DONE_2"], _repairedNumber );
+        string s = string.Format( LanguageManager.LM.Get()["Main.ProcessedXFiles"], _repairedNumber );
         listViewResults.Items.Add( s );
         labelStatus.Text = s;
     }
