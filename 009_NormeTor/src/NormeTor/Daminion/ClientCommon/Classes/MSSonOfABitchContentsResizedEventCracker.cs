@@ -274,6 +274,7 @@ namespace NormeTor.Daminion.ClientCommon.Classes
                     {
                         _instance = new MSSonOfABitchContentsResizedEventCracker();
                         _instance._font = font;
+                        _fontCashed = font;
                     }
                 }
             }
