@@ -21,11 +21,11 @@ public class PartsTests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
             LM.AutoSelectCulture();
             Assert.Equal("Добавить", LM.Get()["Main.AddLabel.Text"]);
+            Assert.Equal(string.Empty, LM.Get()["No.Such.Key"]);
 
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             LM.AutoSelectCulture();
             Assert.Equal("Add", LM.Get()["Main.AddLabel.Text"]);
-            Assert.Equal(string.Empty, LM.Get()["No.Such.Key"]);
         }
         finally
         {
