@@ -76,6 +76,10 @@ namespace Interop.Common
             finally {
                 if (appKey != null)
                     appKey.Close();
+                if (clsidKey != null)
+                    clsidKey.Close();
+                if (serverKey != null)
+                    serverKey.Close();
                 root.Close();
             }
             return null;
