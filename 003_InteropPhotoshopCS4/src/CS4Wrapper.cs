@@ -27,7 +27,7 @@ namespace Interop.Photoshop.CS4
 
         public override string CSIndex
         {
-            get { return "3"; }
+            get { return "CS4"; }
         }
 
         public override void LaunchPhotoshop()

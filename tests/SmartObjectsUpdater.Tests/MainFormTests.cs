@@ -231,6 +231,9 @@ public class MainFormTests
 
             Assert.Equal(new[] { open }, App.Editor(() => App.Raise(list, "OnDoubleClick")));
             Assert.Equal(new[] { open }, App.Editor(() => App.Get<ToolStripMenuItem>(form, "menuItemOpenInPhotoshop").PerformClick()));
+
+            PhotoshopWrapperManager.ActiveWrapper = null;
+            Assert.Empty(App.Editor(() => App.Raise(list, "OnDoubleClick")));
         }
     }
 

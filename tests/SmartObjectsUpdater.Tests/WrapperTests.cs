@@ -68,12 +68,14 @@ public class WrapperTests
     }
 
     [Fact]
-    public void SelectByWindowTitleFallsBackToTheMajorVersion9Wrapper()
+    public void SelectByWindowTitleTakesTheNamedReleaseOrFallsBackToTheMajorVersion9Wrapper()
     {
         Init();
 
         PhotoshopWrapperManager.SelectWrapperByMainWindowTitle("Adobe Photoshop CS4");
+        Assert.Equal(11, PhotoshopWrapperManager.ActiveWrapper.MajorVersion);
 
+        PhotoshopWrapperManager.SelectWrapperByMainWindowTitle("Adobe Photoshop CS8");
         Assert.Equal(9, PhotoshopWrapperManager.ActiveWrapper.MajorVersion);
     }
 

@@ -98,14 +98,16 @@ namespace PhotoshopWrapper
             }
         }
         /// <summary>
-        /// Returns an empty string when a LogException is caught; other exceptions, including COM
-        /// errors rethrown by LaunchPhotoshop, reach the caller.
+        /// Returns an empty string when the editor could not be launched or a LogException is
+        /// caught; other exceptions, including COM errors rethrown by LaunchPhotoshop, reach the
+        /// caller.
         /// </summary>
         public static string RunScript(string script)
         {
             try
             {
-                PhotoshopWrapperManager.LaunchPhotoshop();
+                if (!PhotoshopWrapperManager.LaunchPhotoshop())
+                    return string.Empty;
                 return ActiveWrapper.DoJavaScript(script);
             }
             catch (LogException ex)
@@ -218,13 +220,12 @@ namespace PhotoshopWrapper
                         regKeyAppFactory = regKeyRoot.OpenSubKey(@"CurVer");
                         if (regKeyAppFactory != null)
                         {
-                            // Reads the default value of the key; ToString on a missing value
-                            // throws, and the catch ends the scan with the versions found so far.
-                            string verRef = regKeyAppFactory.GetValue(string.Empty).ToString();
+                            // Reads the default value of the key; a missing value reads as empty.
+                            string verRef = Convert.ToString(regKeyAppFactory.GetValue(string.Empty));
                             regKeyAppRef = regKey.OpenSubKey(@"CLSID\" + verRef + @"\LocalServer32");
                             if (regKeyAppRef != null)
                             {
-                                verInfo = regKeyAppRef.GetValue(string.Empty).ToString();
+                                verInfo = Convert.ToString(regKeyAppRef.GetValue(string.Empty));
                                 int lastSepPos = verInfo.LastIndexOf(@"\");
                                 if (lastSepPos > -1)
                                 {
@@ -237,6 +238,8 @@ namespace PhotoshopWrapper
                         result.Add(version, verInfo);
 
                         regKeyRoot.Close();
+                        if (regKeyAppFactory != null) regKeyAppFactory.Close();
+                        if (regKeyAppRef != null) regKeyAppRef.Close();
                     }
                 }
             }
@@ -299,7 +302,7 @@ namespace PhotoshopWrapper
             {
                 if (windowTitle.Contains("adobe photoshop cs" + i.ToString()))
                 {
-                    return "adobe photoshop CS" + i.ToString();
+                    return "CS" + i.ToString();
                 }
             }
             return string.Empty;

@@ -108,8 +108,8 @@ namespace PhotoshopWrapper
         {
             try
             {
-                WrapperManager.LaunchPhotoshop();
-                
+                if (!WrapperManager.LaunchPhotoshop())
+                    return string.Empty;
                 string transaction_id = WrapperManager.ActiveWrapper.DoJavaScript(script);
                 return transaction_id;
             }
@@ -139,8 +139,8 @@ namespace PhotoshopWrapper
             try
             {
                 var result = DoJS(script);
-                // This also counts runs where DoJS returned an empty string after a LogException,
-                // since that case does not throw.
+                // This also counts runs where DoJS returned an empty string after a LogException
+                // or a failed launch, since those cases do not throw.
                 WrapperManager.processedCountCounter++;
                 lastActionLog.Add(string.Format(LanguageManager.LM.Get()["STR_PHSH_OK_Updated"], psdFileName));
                 return result;
@@ -157,14 +157,14 @@ namespace PhotoshopWrapper
         private static string EscapePath(string path)
         {
             path = path.Replace(@"\", @"\\");
-            path = @"\""" + path.Replace(@"\\", @"\""");
+            path = path.Replace(@"""", @"\""");
             return path;
         }
 
         public static void Open(string psdRef)
         {
             var sb = new System.Text.StringBuilder(@"var d = app.open(new File(");
-            sb.AppendFormat(@"{0})", EscapePath(psdRef));
+            sb.AppendFormat(@"""{0}"")", EscapePath(psdRef));
             string script = sb.ToString();
             DoJS(script);
         }
@@ -245,11 +245,11 @@ namespace PhotoshopWrapper
                     {
                         // The default value of CurVer is a ProgID, whose CLSID key's default value
                         // gives the description text.
-                        string progUID = ProgUIDSubKey.GetValue(string.Empty).ToString();
+                        string progUID = Convert.ToString(ProgUIDSubKey.GetValue(string.Empty));
                         VersionSubKey = OurKey.OpenSubKey(@"" + progUID + @"\CLSID");
                         if (VersionSubKey != null)
                         {
-                            currentVersion = VersionSubKey.GetValue(string.Empty).ToString();
+                            currentVersion = Convert.ToString(VersionSubKey.GetValue(string.Empty));
                             // The last word is cut off, so "Name Version 12" becomes "Name
                             // Version".
                             int lastSpaceIndex = currentVersion.LastIndexOf(" ");
@@ -262,6 +262,10 @@ namespace PhotoshopWrapper
                     versions.Add(v, currentVersion);
 
                     AdobeRegistrySubKey.Close();
+                    if (ProgUIDSubKey != null)
+                        ProgUIDSubKey.Close();
+                    if (VersionSubKey != null)
+                        VersionSubKey.Close();
                 }
             }
             catch
