@@ -1087,7 +1087,7 @@ public sealed class MainForm : Form
         bool itemsExists = listViewPSD.Items.Count > 0;
 
         buttonUpdate.Enabled = itemsExists;
-        buttonHelp.Enabled = itemsExists;
+        buttonHelp.Enabled = listViewPSD.SelectedItems.Count > 0 && itemsExists;
 
         // Show + specific text if no PSD files specified...
         if(!itemsExists)

@@ -86,7 +86,7 @@ public sealed class ProjectDialog : Form
         maskHintLabel.Text = LanguageManager.LM.Get()[StringResources.GetString(262604870)];
         okBtn.Text = LanguageManager.LM.Get()[StringResources.GetString(262604896)];
         cancelBtn.Text = LanguageManager.LM.Get()[StringResources.GetString(262604955)];
-        browseBtn.Text = LanguageManager.LM.Get()[StringResources.GetString(262604942)];
+        maskLabel.Text = LanguageManager.LM.Get()[StringResources.GetString(262604942)];
     }
 
     private void projectNameText_TextChanged(object sender, EventArgs e)
@@ -158,6 +158,7 @@ public sealed class ProjectDialog : Form
             folderNameText.Text = dialog.SelectedPath;
             SelectedPath = dialog.SelectedPath;
         }
+        dialog.Dispose();
     }
 
     private void helpLinkLabel_Click(object sender, EventArgs e)

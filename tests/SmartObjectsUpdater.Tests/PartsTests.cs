@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using LanguageManager;
@@ -100,6 +101,32 @@ public class PartsTests
             Assert.True(cracker.TextBoxHeight > 0);
             Assert.Same(cracker, MSSonOfABitchContentsResizedEventCracker.Instance(font));
             Assert.True(MSSonOfABitchContentsResizedEventCracker.Instance(other).TextBoxHeight > cracker.TextBoxHeight);
+        }
+    }
+
+    [Fact]
+    public void TheCrackerTakesItsMeasuringControlsOffTheOpenFormAgain()
+    {
+        using (Form form = new Form())
+        using (Font font = new Font(FontFamily.GenericSansSerif, 14f))
+        using (Font other = new Font(FontFamily.GenericSansSerif, 16f))
+        {
+            form.Show();
+            Form first = Application.OpenForms[0];
+            int controls = first.Controls.Count;
+
+            Assert.True(MSSonOfABitchContentsResizedEventCracker.Instance(font).TextBoxHeight > 0);
+            Assert.Equal(controls, first.Controls.Count);
+
+            MSSonOfABitchContentsResizedEventCracker cracker = MSSonOfABitchContentsResizedEventCracker.Instance(other);
+            Assert.Equal(0, cracker.EditBoxHeight);
+            Control box = first.Controls[first.Controls.Count - 1].Controls[0];
+            typeof(RichTextBox).GetMethod("OnContentsResized", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(box, new object[] { new ContentsResizedEventArgs(new Rectangle(0, 0, 50, 17)) });
+            Application.DoEvents();
+
+            Assert.Equal(17, cracker.EditBoxHeight);
+            Assert.Equal(controls, first.Controls.Count);
         }
     }
 }

@@ -73,12 +73,16 @@ namespace SmartObjectsUpdater
                 if (_instance == null)
                 {
                     lock (Locker)
-                    { }
-                    if (SettingsPath == String.Empty)
                     {
-                        throw new ApplicationException(StringResources.GetString(262605978));
+                        if (_instance == null)
+                        {
+                            if (SettingsPath == String.Empty)
+                            {
+                                throw new ApplicationException(StringResources.GetString(262605978));
+                            }
+                            _instance = DeserializeXML(SettingsPath);
+                        }
                     }
-                    _instance = DeserializeXML(SettingsPath);
                 }
 
                 return _instance;

@@ -328,8 +328,11 @@ namespace NormeTor.Daminion.ClientCommon.Classes
                             panel.Parent = System.Windows.Forms.Application.OpenForms[0];
                         }
                         tb.Parent = panel;
-                        // The height is read while the control is still parented, before disposal.
+                        // The height is read while the control is still parented; then the panel
+                        // leaves the form, and the font is released.
                         _textBoxHeight = tb.Height;
+                        panel.Dispose();
+                        tb.Font.Dispose();
                     }
                 }
 
@@ -346,6 +349,10 @@ namespace NormeTor.Daminion.ClientCommon.Classes
             {
                 _editBoxHeight = e.NewRectangle.Height;
             }
+            // Once measured, the box, its panel and its font are released after this event returns.
+            RichTextBox rel = (RichTextBox)sender;
+            rel.ContentsResized -= rel_ContentsResized;
+            rel.BeginInvoke(new MethodInvoker(delegate { rel.Parent.Dispose(); rel.Font.Dispose(); }));
         }
     }
 }
