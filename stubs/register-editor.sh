@@ -8,7 +8,7 @@
 # Usage: stubs/register-editor.sh VERSION [EDITOR_FILE]   (12 for the CS5 wrapper)
 set -e
 version=${1:?usage: $0 VERSION [EDITOR_FILE]}
-editor=$(realpath "${2:-$(dirname "$0")/../009_NormeTor/bin/Debug/net48/Interop.Photoshop.dll}")
+editor=$(realpath "${2:-$(dirname "$0")/../SmartObjectsUpdater/bin/Debug/net48/Interop.Photoshop.dll}")
 [ -f "$editor" ] || { echo "$editor: no such file; build first" >&2; exit 1; }
 clsid="{6dd1b8f0-5e7a-4c1e-9a5b-0000000000$(printf %02d "$version")}"
 root=${MONO_REGISTRY_PATH:-/etc/mono/registry}/ClassesRoot
