@@ -10,14 +10,14 @@ using PhotoshopWrapper;
 public sealed class MainForm : Form
 {
     private System.ComponentModel.IContainer _components;
-    private Button buttonUpdate;
+    private Button buttonUpdateAll;
     private ListView listViewPSD;
     private Button buttonCancel;
     private Label labelAddProject;
     private Label labelRemoveProject;
     private ComboBox comboBox;
     private Label labelProjectFolder;
-    private Button buttonHelp;
+    private Button buttonUpdate;
     private StatusStrip statusStrip;
     private ToolStripStatusLabel labelStatus;
     private ToolStripProgressBar progressBar;
@@ -32,7 +32,7 @@ public sealed class MainForm : Form
     private ListView listViewResults;
     private Panel panelProjectLinks;
     private DevComponents.DotNetBar.TabStrip tabStrip;
-    private DevComponents.DotNetBar.TabItem tabTabItemResults;
+    private DevComponents.DotNetBar.TabItem tabItemResults;
     private DevComponents.DotNetBar.TabItem tabItemFiles;
     private DevComponents.DotNetBar.TabItem tabItemHelp;
     private Label labelHelpTitle;
@@ -52,7 +52,7 @@ public sealed class MainForm : Form
     /// Static, so it is shared by all MainForm instances. It is reset at the start of each run and
     /// read by FillResultsList.
     /// </summary>
-    private static int _repairedNumber;
+    private static int _processedCount;
 
     #region Constructor & Destructor
     /// <summary>
@@ -88,7 +88,7 @@ public sealed class MainForm : Form
     {
         _components = new System.ComponentModel.Container();
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager( typeof( MainForm ) );
-        buttonUpdate = new Button();
+        buttonUpdateAll = new Button();
         listViewPSD = new ListView();
         columnHeaderIcon = new ColumnHeader();
         columnHeaderFile = new ColumnHeader();
@@ -101,7 +101,7 @@ public sealed class MainForm : Form
         labelRemoveProject = new Label();
         comboBox = new ComboBox();
         labelProjectFolder = new Label();
-        buttonHelp = new Button();
+        buttonUpdate = new Button();
         statusStrip = new StatusStrip();
         labelStatus = new ToolStripStatusLabel();
         progressBar = new ToolStripProgressBar();
@@ -119,7 +119,7 @@ public sealed class MainForm : Form
         tabStrip = new DevComponents.DotNetBar.TabStrip();
         tabItemHelp = new DevComponents.DotNetBar.TabItem( _components );
         tabItemFiles = new DevComponents.DotNetBar.TabItem( _components );
-        tabTabItemResults = new DevComponents.DotNetBar.TabItem( _components );
+        tabItemResults = new DevComponents.DotNetBar.TabItem( _components );
         listViewResults = new ListView();
         columnHeaderResults = new ColumnHeader();
         panelProjectLinks = new Panel();
@@ -133,17 +133,17 @@ public sealed class MainForm : Form
         panelProjectLinks.SuspendLayout();
         SuspendLayout();
 
-        // buttonUpdate
-        buttonUpdate.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        buttonUpdate.Enabled = false;
-        buttonUpdate.Location = new Point( 128, 676 );
-        buttonUpdate.Margin = new Padding( 0 );
-        buttonUpdate.Name = StringResources.GetString( 262606731 );
-        buttonUpdate.Size = new Size( 140, 32 );
-        buttonUpdate.TabIndex = 0;
-        buttonUpdate.Text = StringResources.GetString( 262604220 );
-        buttonUpdate.UseVisualStyleBackColor = true;
-        buttonUpdate.Click += new EventHandler( OnClick_ButtonUpdate );
+        // buttonUpdateAll
+        buttonUpdateAll.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+        buttonUpdateAll.Enabled = false;
+        buttonUpdateAll.Location = new Point( 128, 676 );
+        buttonUpdateAll.Margin = new Padding( 0 );
+        buttonUpdateAll.Name = StringResources.GetString( 262606731 );
+        buttonUpdateAll.Size = new Size( 140, 32 );
+        buttonUpdateAll.TabIndex = 0;
+        buttonUpdateAll.Text = StringResources.GetString( 262604220 );
+        buttonUpdateAll.UseVisualStyleBackColor = true;
+        buttonUpdateAll.Click += new EventHandler( OnClick_ButtonUpdateAll );
 
         // listViewPSD
         listViewPSD.BorderStyle = BorderStyle.None;
@@ -232,7 +232,7 @@ public sealed class MainForm : Form
         labelRemoveProject.TabIndex = 7;
         labelRemoveProject.Text = StringResources.GetString( 262603574 );
         labelRemoveProject.MouseLeave += new EventHandler( OnMouseLeave );
-        labelRemoveProject.Click += new EventHandler( OnClick_RemoveFolder );
+        labelRemoveProject.Click += new EventHandler( OnClick_RemoveProject );
         labelRemoveProject.MouseHover += new EventHandler( OnMouseEnter );
 
         // comboBox
@@ -254,16 +254,16 @@ public sealed class MainForm : Form
         labelProjectFolder.TabIndex = 13;
         labelProjectFolder.Text = StringResources.GetString( 262603637 );
 
-        // buttonHelp
-        buttonHelp.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
-        buttonHelp.Enabled = false;
-        buttonHelp.Location = new Point( 15, 676 );
-        buttonHelp.Name = StringResources.GetString( 262603618 );
-        buttonHelp.Size = new Size( 110, 32 );
-        buttonHelp.TabIndex = 0;
-        buttonHelp.Text = StringResources.GetString( 262603663 );
-        buttonHelp.UseVisualStyleBackColor = true;
-        buttonHelp.Click += new EventHandler( OnClick_ButtonHelp );
+        // buttonUpdate
+        buttonUpdate.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+        buttonUpdate.Enabled = false;
+        buttonUpdate.Location = new Point( 15, 676 );
+        buttonUpdate.Name = StringResources.GetString( 262603618 );
+        buttonUpdate.Size = new Size( 110, 32 );
+        buttonUpdate.TabIndex = 0;
+        buttonUpdate.Text = StringResources.GetString( 262603663 );
+        buttonUpdate.UseVisualStyleBackColor = true;
+        buttonUpdate.Click += new EventHandler( OnClick_ButtonUpdate );
 
         // statusStrip
         statusStrip.Items.AddRange( new ToolStripItem[] { labelStatus, progressBar } );
@@ -441,7 +441,7 @@ public sealed class MainForm : Form
         tabStrip.TabLayoutType = DevComponents.DotNetBar.eTabLayoutType.FixedWithNavigationBox;
         tabStrip.Tabs.Add( tabItemFiles );
         tabStrip.Tabs.Add( tabItemHelp );
-        tabStrip.Tabs.Add( tabTabItemResults );
+        tabStrip.Tabs.Add( tabItemResults );
         tabStrip.Text = StringResources.GetString( 262610743 );
 
         // tabItemHelp
@@ -454,10 +454,10 @@ public sealed class MainForm : Form
         tabItemFiles.Name = StringResources.GetString( 262610812 );
         tabItemFiles.Text = StringResources.GetString( 262610793 );
 
-        // tabTabItemResults
-        tabTabItemResults.AttachedControl = listViewResults;
-        tabTabItemResults.Name = StringResources.GetString( 262610840 );
-        tabTabItemResults.Text = StringResources.GetString( 262610827 );
+        // tabItemResults
+        tabItemResults.AttachedControl = listViewResults;
+        tabItemResults.Name = StringResources.GetString( 262610840 );
+        tabItemResults.Text = StringResources.GetString( 262610827 );
 
         // listViewResults
         listViewResults.BackColor = Color.White;
@@ -508,8 +508,8 @@ public sealed class MainForm : Form
         Controls.Add( statusStrip );
         Controls.Add( comboBox );
         Controls.Add( buttonCancel );
+        Controls.Add( buttonUpdateAll );
         Controls.Add( buttonUpdate );
-        Controls.Add( buttonHelp );
         Controls.Add( buttonStop );
         Controls.Add( panelMain );
         FormBorderStyle = FormBorderStyle.SizableToolWindow;
@@ -536,13 +536,13 @@ public sealed class MainForm : Form
     #endregion
 
     #region Layout
-    private void RedrawList( List<string> list )
+    private void ProcessFiles( List<string> list )
     {
         string lastFilename = string.Empty;
 
         PhotoshopWrapperManager.ClearLog();
 
-        _repairedNumber = 0;
+        _processedCount = 0;
 
         foreach(string filename in list)
         {
@@ -556,7 +556,7 @@ public sealed class MainForm : Form
             lastFilename = ScriptRunner.ExecuteScript( filename, lastFilename, out bool result );
             if(result)
             {
-                _repairedNumber ++;
+                _processedCount ++;
             }
 
             // Update Table
@@ -676,8 +676,8 @@ public sealed class MainForm : Form
 
         // Combo entries are added and removed through these two Settings events; OnLoad also adds
         // the saved projects.
-        Settings.Instance.AddedSourceImage += new EventHandler<ProjectInfoEventArgs>( OnAddedSourceImage );
-        Settings.Instance.RemovedSourceImage += new EventHandler<ProjectInfoEventArgs>( OnRemovedSourceImage );
+        Settings.Instance.AddedProject += new EventHandler<ProjectInfoEventArgs>( OnAddedProject );
+        Settings.Instance.RemovedProject += new EventHandler<ProjectInfoEventArgs>( OnRemovedProject );
 
         comboBox.Items.Clear();
         foreach(ProjectInfo projectInfo in Settings.Instance.ProjectList)
@@ -750,8 +750,8 @@ public sealed class MainForm : Form
         tabStrip.Tabs[1].Text = LanguageManager.LM.Get()["Main.TabStrip.Tabs[1].Text"];
         tabStrip.Tabs[2].Text = LanguageManager.LM.Get()["Main.TabStrip.Tabs[2].Text"];
 
-        buttonHelp.Text = LanguageManager.LM.Get()["Main.UpdateButton.Text"];
-        buttonUpdate.Text = LanguageManager.LM.Get()["Main.UpdateAllButton.Text"];
+        buttonUpdate.Text = LanguageManager.LM.Get()["Main.UpdateButton.Text"];
+        buttonUpdateAll.Text = LanguageManager.LM.Get()["Main.UpdateAllButton.Text"];
         buttonCancel.Text = LanguageManager.LM.Get()["Close"];
         buttonStop.Text = LanguageManager.LM.Get()["Cancel"];
 
@@ -869,7 +869,7 @@ public sealed class MainForm : Form
             }
             else
             {
-                // Nothing here adds the name to the combo box; that happens in OnAddedSourceImage.
+                // Nothing here adds the name to the combo box; that happens in OnAddedProject.
                 Settings.Instance.Add( projectEditForm.GetProjectName(), projectEditForm.GetFolder(), projectEditForm.GetFilenameMask() );
             }
 
@@ -935,7 +935,7 @@ public sealed class MainForm : Form
     /// <summary>
     /// OnClick. Remove selected project
     /// </summary>
-    private void OnClick_RemoveFolder( object sender, EventArgs e )
+    private void OnClick_RemoveProject( object sender, EventArgs e )
     {
         if(comboBox.SelectedIndex >= 0)
         {
@@ -943,7 +943,7 @@ public sealed class MainForm : Form
             if(MessageBox.Show( string.Format( LanguageManager.LM.Get()["Main.ConfirmRemoveProject"], selectedProject ),
                 LanguageManager.LM.Get()["Confirm"], MessageBoxButtons.YesNo ) == DialogResult.Yes)
             {
-                // The combo entry is removed through OnRemovedSourceImage, not here.
+                // The combo entry is removed through OnRemovedProject, not here.
                 Settings.Instance.Remove( selectedProject );
                 Settings.Instance.SaveToXML();
             }
@@ -1000,17 +1000,17 @@ public sealed class MainForm : Form
     }
 
     /// <summary>
-    /// Add Source Image
+    /// On Added Project
     /// </summary>
-    private void OnAddedSourceImage( object sender, ProjectInfoEventArgs e )
+    private void OnAddedProject( object sender, ProjectInfoEventArgs e )
     {
         AddProject( e.Project.ProjectName );
     }
 
     /// <summary>
-    /// On Remove Source Image
+    /// On Removed Project
     /// </summary>
-    private void OnRemovedSourceImage( object sender, ProjectInfoEventArgs e )
+    private void OnRemovedProject( object sender, ProjectInfoEventArgs e )
     {
         RemoveProject( e.Project.ProjectName );
     }
@@ -1086,8 +1086,8 @@ public sealed class MainForm : Form
 
         bool itemsExists = listViewPSD.Items.Count > 0;
 
-        buttonUpdate.Enabled = itemsExists;
-        buttonHelp.Enabled = listViewPSD.SelectedItems.Count > 0 && itemsExists;
+        buttonUpdateAll.Enabled = itemsExists;
+        buttonUpdate.Enabled = listViewPSD.SelectedItems.Count > 0 && itemsExists;
 
         // Show + specific text if no PSD files specified...
         if(!itemsExists)
@@ -1101,18 +1101,18 @@ public sealed class MainForm : Form
         }
     }
 
-    private void OnClick_ButtonHelp( object sender, EventArgs e )
-    {
-        // true runs only the selected files; false runs every listed file.
-        ShowHelp( true );
-    }
-
     private void OnClick_ButtonUpdate( object sender, EventArgs e )
     {
-        ShowHelp( false );
+        // true runs only the selected files; false runs every listed file.
+        RunUpdate( true );
     }
 
-    private void ShowHelp( bool help )
+    private void OnClick_ButtonUpdateAll( object sender, EventArgs e )
+    {
+        RunUpdate( false );
+    }
+
+    private void RunUpdate( bool selectedOnly )
     {
         try
         {
@@ -1129,11 +1129,11 @@ public sealed class MainForm : Form
 
             ClearList();
 
+            buttonUpdateAll.Enabled = false;
             buttonUpdate.Enabled = false;
-            buttonHelp.Enabled = false;
 
-            // Stop sits where Help was and spans Help and Update, so those two are hidden while it
-            // shows.
+            // Stop sits where Update was and spans Update and Update All, so those two are hidden
+            // while it shows.
             SwitchButtons( true );
 
             progressBar.Visible = true;
@@ -1143,15 +1143,15 @@ public sealed class MainForm : Form
             _cancelled = false;
             buttonStop.Enabled = true;
 
-            // The file list is taken before processing starts, because RedrawList changes the list
+            // The file list is taken before processing starts, because ProcessFiles changes the list
             // view selection as it marks each file.
-            List<string> list = GetFilesInFolder( projectInfo.Folder, help );
+            List<string> list = GetFilesInFolder( projectInfo.Folder, selectedOnly );
 
-            // Maximum equals the number of files and RedrawList increments Value once per file, so
+            // Maximum equals the number of files and ProcessFiles increments Value once per file, so
             // Value never exceeds it. With an empty list the bar stays at 0 of 0.
             progressBar.Maximum = list.Count;
 
-            RedrawList( list );
+            ProcessFiles( list );
             Application.DoEvents();
 
             progressBar.Visible = false;
@@ -1166,7 +1166,7 @@ public sealed class MainForm : Form
             // case the results tab shows the log and count left from the previous run.
             SwitchButtons( false );
             FillResultsList();
-            tabStrip.SelectedTab = tabTabItemResults;
+            tabStrip.SelectedTab = tabItemResults;
         }
     }
 
@@ -1186,8 +1186,8 @@ public sealed class MainForm : Form
     /// <param name="enable"></param>
     private void SwitchButtons( bool enable )
     {
+        buttonUpdateAll.Visible = !enable;
         buttonUpdate.Visible = !enable;
-        buttonHelp.Visible = !enable;
 
         buttonStop.Visible = enable;
 
@@ -1210,7 +1210,7 @@ public sealed class MainForm : Form
         listViewResults.Items.Add( string.Empty );
 
         // Counts the files whose script reported success in the last run.
-        string s = string.Format( LanguageManager.LM.Get()["Main.ProcessedXFiles"], _repairedNumber );
+        string s = string.Format( LanguageManager.LM.Get()["Main.ProcessedXFiles"], _processedCount );
         listViewResults.Items.Add( s );
         labelStatus.Text = s;
     }
@@ -1310,7 +1310,7 @@ public sealed class MainForm : Form
     private void OnSelectedIndexChanged_listView( object sender, EventArgs e )
     {
         // Running on selected files needs a selection and at least one listed file.
-        buttonHelp.Enabled = listViewPSD.SelectedItems.Count > 0 && buttonUpdate.Enabled;
+        buttonUpdate.Enabled = listViewPSD.SelectedItems.Count > 0 && buttonUpdateAll.Enabled;
     }
 
     private void OnClick_ButtonStop( object sender, EventArgs e )

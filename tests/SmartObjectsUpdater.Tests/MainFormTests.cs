@@ -160,7 +160,7 @@ public class MainFormTests
             App.Get<ComboBox>(form, "comboBox").SelectedIndex = 2;
             Assert.Empty(Rows(form));
             Assert.Equal("No PSD files found", Status(form));
-            Assert.False(App.Get<Button>(form, "buttonUpdate").Enabled);
+            Assert.False(App.Get<Button>(form, "buttonUpdateAll").Enabled);
         }
     }
 
@@ -174,7 +174,7 @@ public class MainFormTests
             string[] files = list.Items.Cast<ListViewItem>().Select(i => Path.Combine(folder, i.SubItems[1].Text)).ToArray();
             List<int> markedWhenSent = new List<int>();
 
-            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdate").PerformClick(),
+            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdateAll").PerformClick(),
                 s => markedWhenSent.Add(list.Items.Cast<ListViewItem>().Count(i => i.ImageIndex == 1)));
 
             Assert.Equal(files.Select(f => "\"" + PhotoshopWrapperManager.NormalizeURI(f) + "\" \"\""), scripts);
@@ -183,7 +183,7 @@ public class MainFormTests
             Assert.Equal(2, App.Get<TabStrip>(form, "tabStrip").SelectedTabIndex);
 
             list.Items[1].Selected = true;
-            scripts = App.Editor(() => App.Get<Button>(form, "buttonHelp").PerformClick());
+            scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdate").PerformClick());
 
             Assert.Equal(new[] { "\"" + PhotoshopWrapperManager.NormalizeURI(files[1]) + "\" \"\"" }, scripts);
             Assert.Equal("1 file(s) processed", Status(form));
@@ -198,7 +198,7 @@ public class MainFormTests
         {
             File.Delete(Path.Combine(folder, "b.psd"));
 
-            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdate").PerformClick());
+            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdateAll").PerformClick());
 
             Assert.Equal(2, scripts.Count);
             Assert.Equal(3, PhotoshopWrapperManager.GetLog().Length);
@@ -211,7 +211,7 @@ public class MainFormTests
         string folder = App.Folder("a.psd", "b.psd", "c.psd");
         using (MainForm form = App.Start(App.Xml("ActiveProjectIndex=\"0\"", new[] { "P", folder, "*.psd" })))
         {
-            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdate").PerformClick(),
+            List<string> scripts = App.Editor(() => App.Get<Button>(form, "buttonUpdateAll").PerformClick(),
                 s => App.Get<Button>(form, "buttonStop").PerformClick());
 
             Assert.Single(scripts);

@@ -52,8 +52,8 @@ public class PartsTests
     {
         Settings settings = App.Settings(null);
         int added = 0, removed = 0;
-        settings.AddedSourceImage += (s, e) => added++;
-        settings.RemovedSourceImage += (s, e) => removed++;
+        settings.AddedProject += (s, e) => added++;
+        settings.RemovedProject += (s, e) => removed++;
 
         ProjectInfo first = settings.Add("Site", "a", "*.psd");
 

@@ -109,8 +109,8 @@ namespace SmartObjectsUpdater
             }
         }
 
-        public event EventHandler<ProjectInfoEventArgs> AddedSourceImage;
-        public event EventHandler<ProjectInfoEventArgs> RemovedSourceImage;
+        public event EventHandler<ProjectInfoEventArgs> AddedProject;
+        public event EventHandler<ProjectInfoEventArgs> RemovedProject;
 
         [XmlAttribute]
         public string LastOpenedFolder { get; set; }
@@ -132,9 +132,9 @@ namespace SmartObjectsUpdater
             {
                 projectInfo = new ProjectInfo(projectName, folder, mask);
                 ProjectList.Add(projectInfo);
-                if (AddedSourceImage != null)
+                if (AddedProject != null)
                 {
-                    AddedSourceImage(this, new ProjectInfoEventArgs(projectInfo));
+                    AddedProject(this, new ProjectInfoEventArgs(projectInfo));
                 }
             }
 
@@ -166,9 +166,9 @@ namespace SmartObjectsUpdater
             if (projectInfo != null)
             {
                 this.ProjectList.Remove(projectInfo);
-                if (RemovedSourceImage != null)
+                if (RemovedProject != null)
                 {
-                    RemovedSourceImage(this, new ProjectInfoEventArgs(projectInfo));
+                    RemovedProject(this, new ProjectInfoEventArgs(projectInfo));
                 }
             }
         }
