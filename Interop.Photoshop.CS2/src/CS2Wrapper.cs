@@ -30,7 +30,7 @@ namespace Interop.Photoshop.CS2
         /// </summary>
         public override string DoJavaScript(string text)
         {
-            string s;
+            string result;
 
             // Calling this before LaunchPhotoshop leaves app null, so it throws the
             // not-initialized error instead of a null reference.
@@ -38,7 +38,7 @@ namespace Interop.Photoshop.CS2
             {
                 try
                 {
-                    s = app.DoJavaScript(text, null, null);
+                    result = app.DoJavaScript(text, null, null);
                 }
                 catch (COMException)
                 {
@@ -50,18 +50,18 @@ namespace Interop.Photoshop.CS2
                 throw new LogException(LogException.MsgPhotoshopIsNotInitialized);
             }
 
-            return s;
+            return result;
         }
 
         public override string DoJavaScriptFile(string file)
         {
-            string s;
+            string result;
 
             if (app != null)
             {
                 try
                 {
-                    s = app.DoJavaScriptFile(file, null, null);
+                    result = app.DoJavaScriptFile(file, null, null);
                 }
                 catch (COMException)
                 {
@@ -73,7 +73,7 @@ namespace Interop.Photoshop.CS2
                 throw new LogException(LogException.MsgPhotoshopIsNotInitialized);
             }
 
-            return s;
+            return result;
         }
     }
 }

@@ -5,13 +5,13 @@ namespace Interop.Photoshop.CS3
 {
 	public class CS3Wrapper : BaseCSWrapper
 	{
-		private global::Photoshop.ApplicationClass k;
+		private global::Photoshop.ApplicationClass app;
 
 		public override string Title
 		{
 			get
 			{
-				return StringTable.i(1261599244);
+				return StringTable.GetString(1261599244);
 			}
 		}
 
@@ -28,7 +28,7 @@ namespace Interop.Photoshop.CS3
 		{
 			get
 			{
-				return StringTable.i(1261599248);
+				return StringTable.GetString(1261599248);
 			}
 		}
 
@@ -38,14 +38,14 @@ namespace Interop.Photoshop.CS3
 
 		public override string DoJavaScript(string text)
 		{
-			string l;
-			// Without LaunchPhotoshop, k stays null and every script call fails with the
+			string result;
+			// Without LaunchPhotoshop, app stays null and every script call fails with the
 			// not-initialized message.
-			if (this.k != null)
+			if (this.app != null)
 			{
 				try
 				{
-					l = this.k.DoJavaScript(text, null, null);
+					result = this.app.DoJavaScript(text, null, null);
 				}
 				catch (COMException)
 				{
@@ -58,17 +58,17 @@ namespace Interop.Photoshop.CS3
 			{
 				throw new LogException(LogException.MsgPhotoshopIsNotInitialized);
 			}
-			return l;
+			return result;
 		}
 
 		public override string DoJavaScriptFile(string file)
 		{
-			string l;
-			if (this.k != null)
+			string result;
+			if (this.app != null)
 			{
 				try
 				{
-					l = this.k.DoJavaScriptFile(file, null, null);
+					result = this.app.DoJavaScriptFile(file, null, null);
 				}
 				catch (COMException)
 				{
@@ -79,14 +79,14 @@ namespace Interop.Photoshop.CS3
 			{
 				throw new LogException(LogException.MsgPhotoshopIsNotInitialized);
 			}
-			return l;
+			return result;
 		}
 
 		public override void LaunchPhotoshop()
 		{
 			// Each call replaces the previous application reference; scripts then run against the
 			// new instance.
-			this.k = new global::Photoshop.ApplicationClass();
+			this.app = new global::Photoshop.ApplicationClass();
 		}
 	}
 }

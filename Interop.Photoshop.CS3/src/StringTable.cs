@@ -5,7 +5,7 @@ namespace Interop.Photoshop.CS3
     /// </summary>
     internal static class StringTable
     {
-        internal static string i(int id)
+        internal static string GetString(int id)
         {
             return id.ToString();
         }

@@ -50,7 +50,7 @@ namespace Interop.Photoshop.CS4
                 try
                 {
                     // The two nulls leave the call's optional arguments unset.
-                    result = app.DoJavaScript(text, (object) null, (object) null);
+                    result = app.DoJavaScript(text, null, null);
                 }
                 catch (COMException)
                 {
@@ -75,7 +75,7 @@ namespace Interop.Photoshop.CS4
             {
                 try
                 {
-                    result = app.DoJavaScriptFile(file, (object) null, (object) null);
+                    result = app.DoJavaScriptFile(file, null, null);
                 }
                 catch (COMException)
                 {
