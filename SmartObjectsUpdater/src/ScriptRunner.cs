@@ -5,13 +5,13 @@ using PhotoshopWrapper;
 
 public sealed class ScriptRunner
 {
-    private static string file = string.Empty;
+    private static string script = string.Empty;
 
     public static void LoadScript()
     {
         string res = FileToString(@"epd\script_for_download.jsx");
 
-        file = Crypto.DecryptStringAES(res, @"DAM");
+        script = Crypto.DecryptStringAES(res, @"DAM");
     }
 
     #region File to String
@@ -42,7 +42,7 @@ public sealed class ScriptRunner
             PhotoshopWrapperManager.AddToLog(string.Format(LanguageManager.LM.Get()[StringResources.GetString(262605062)], fileName));
         }
         pathToReplace = "\"" + PhotoshopWrapper.PhotoshopWrapperManager.NormalizeURI(pathToReplace) + "\"";
-        string newScript = file.Replace("%%_1", pathToReplace);
+        string newScript = script.Replace("%%_1", pathToReplace);
         newScript = newScript.Replace("%%_2", @"""" + logPath + @"""");
 
         try

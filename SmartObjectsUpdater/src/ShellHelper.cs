@@ -16,16 +16,15 @@ sealed class ShellHelper
         }
         catch (Exception e)
         {
-            string fName = e.GetType().ToString();
+            string exceptionType = e.GetType().ToString();
 
-            if (fName != "System.ComponentModel.Win32Exception")
+            if (exceptionType != "System.ComponentModel.Win32Exception")
             {
                 try
                 {
-                    System.Diagnostics.ProcessStartInfo Block = new System.Diagnostics.
+                    System.Diagnostics.ProcessStartInfo startInfo = new System.Diagnostics.
                         ProcessStartInfo("IExplore", url);
-                    System.Diagnostics.Process.Start(Block);
-                    Block = null;
+                    System.Diagnostics.Process.Start(startInfo);
                 }
                 catch (Exception) { }
             }
@@ -44,7 +43,7 @@ sealed class ShellHelper
             key.SetValue(varName, varValue);
             return true;
         }
-        catch (Exception exc)
+        catch (Exception)
         {
             return false;
         }
@@ -63,7 +62,7 @@ sealed class ShellHelper
             if (key == null)
             {
                 return string.Empty;
-            };
+            }
             return key.GetValue(varName, string.Empty) as string;
         }
         catch (Exception)
