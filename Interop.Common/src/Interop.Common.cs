@@ -62,7 +62,7 @@ namespace Interop.Common
                             // the last "/" is taken as the path.
                             int n = psPath.LastIndexOf("/");
                             if (n > -1) {
-                                psPath = psPath.Substring(0, n).TrimEnd(new char[] { });
+                                psPath = psPath.Substring(0, n).TrimEnd();
                             }
                             if (File.Exists(psPath)) {
                                 return FileVersionInfo.GetVersionInfo(psPath);

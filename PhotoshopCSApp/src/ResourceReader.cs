@@ -25,12 +25,12 @@ internal static class ResourceReader
 	{
 		Assembly executingAssembly = Assembly.GetExecutingAssembly();
 		ResourceReader.reader = new BinaryReader(executingAssembly.GetManifestResourceStream(executingAssembly.GetName().Name + ".g.resources"));
-		int count = (int)ResourceReader.reader.ReadInt16();
+		int count = ResourceReader.reader.ReadInt16();
 		for (int i = 0; i < count; i++)
 		{
 			ResourceReader.nameLength = ResourceReader.reader.ReadInt16();
-			ResourceReader.nameData = ResourceReader.reader.ReadBytes((int)ResourceReader.nameLength);
-			ResourceReader.entryLength = (int)ResourceReader.reader.ReadInt16();
+			ResourceReader.nameData = ResourceReader.reader.ReadBytes(ResourceReader.nameLength);
+			ResourceReader.entryLength = ResourceReader.reader.ReadInt16();
 			ResourceReader.entryData = ResourceReader.reader.ReadBytes(ResourceReader.entryLength);
 			string content = new StreamReader(new MemoryStream(ResourceReader.entryData), Encoding.Default).ReadToEnd();
 			int start = content.IndexOf('[');

@@ -563,7 +563,7 @@ public sealed class MainForm : Form
             UpdateNameInTable( filename, true );
 
             progressBar.Value ++;
-            labelStatus.Text = string.Format( LanguageManager.LM.Get()["StatusBar.Progress"], progressBar.Value, progressBar.Maximum ); ;
+            labelStatus.Text = string.Format( LanguageManager.LM.Get()["StatusBar.Progress"], progressBar.Value, progressBar.Maximum );
             // Pumps messages so a Stop click can set _cancelled. The flag is only read at the top
             // of the loop, so a file that has already started always finishes.
             Application.DoEvents();
@@ -784,8 +784,7 @@ public sealed class MainForm : Form
         }
 
         // Check size of the window and position
-        Rectangle bs = Screen.PrimaryScreen.Bounds;
-        int screenW = bs.Width;
+        int screenW = Screen.PrimaryScreen.Bounds.Width;
         int screenH = Screen.PrimaryScreen.Bounds.Height;
 
         // Check right

@@ -81,7 +81,7 @@ internal static class StringResources
                 }
                 else
                 {
-                    sharedKey = reader.ReadBytes((int) keySize);
+                    sharedKey = reader.ReadBytes(keySize);
                 }
                 // The token comes from this assembly, not the caller. GetName can throw, in which
                 // case the display name is parsed instead.
@@ -125,7 +125,7 @@ internal static class StringResources
                 }
                 else
                 {
-                    key = reader.ReadBytes((int) blockLength);
+                    key = reader.ReadBytes(blockLength);
                 }
             }
             // The length word packs two flags into its top bits. Bit 31 marks one byte per

@@ -119,9 +119,7 @@ namespace PhotoshopCSApp
                 CryptoStream cryptoStream = new CryptoStream(memoryStream, des.CreateDecryptor(key, iv), CryptoStreamMode.Write);
                 cryptoStream.Write(inputBytes, 0, inputBytes.Length);
                 cryptoStream.FlushFinalBlock();
-                Encoding encoding = Encoding.UTF8;
-                string result = encoding.GetString(memoryStream.ToArray());
-                return result;
+                return Encoding.UTF8.GetString(memoryStream.ToArray());
             }
             catch (Exception ex)
             {

@@ -125,7 +125,7 @@ namespace PhotoshopWrapper
             // are escaped for the JavaScript literal.
             String script =
                "var obj = new ActiveDocument.Documents.Open(\"" + string.Format("{0}\");", EscapeScriptString(NormalizeURI(psdRef)));
-            RunScript(script.ToString());
+            RunScript(script);
         }
 
         // misc
