@@ -203,29 +203,29 @@ namespace PhotoshopWrapper
         /// </summary>
         public static Dictionary<int, string> GetPhotoshopVersionsFromRegistry()
         {
-            RegistryKey regKey = Registry.ClassesRoot;
-            RegistryKey regKeyRoot = null;
-            RegistryKey regKeyAppFactory = null;
-            RegistryKey regKeyAppRef = null;
+            RegistryKey regKeyClassesRoot = Registry.ClassesRoot;
+            RegistryKey regKeyApp = null;
+            RegistryKey regKeyCurVer = null;
+            RegistryKey regKeyServer = null;
             Dictionary<int, string> result = new Dictionary<int, string>();
             try
             {
                 for (int version = 9; version <= 13; version++)
                 {
-                    regKeyRoot = regKey.OpenSubKey("Photoshop.Application." + version, false);
-                    if (regKeyRoot != null)
+                    regKeyApp = regKeyClassesRoot.OpenSubKey("Photoshop.Application." + version, false);
+                    if (regKeyApp != null)
                     {
                         // read registry version info
                         string verInfo = string.Empty;
-                        regKeyAppFactory = regKeyRoot.OpenSubKey(@"CurVer");
-                        if (regKeyAppFactory != null)
+                        regKeyCurVer = regKeyApp.OpenSubKey(@"CurVer");
+                        if (regKeyCurVer != null)
                         {
                             // Reads the default value of the key; a missing value reads as empty.
-                            string verRef = Convert.ToString(regKeyAppFactory.GetValue(string.Empty));
-                            regKeyAppRef = regKey.OpenSubKey(@"CLSID\" + verRef + @"\LocalServer32");
-                            if (regKeyAppRef != null)
+                            string verRef = Convert.ToString(regKeyCurVer.GetValue(string.Empty));
+                            regKeyServer = regKeyClassesRoot.OpenSubKey(@"CLSID\" + verRef + @"\LocalServer32");
+                            if (regKeyServer != null)
                             {
-                                verInfo = Convert.ToString(regKeyAppRef.GetValue(string.Empty));
+                                verInfo = Convert.ToString(regKeyServer.GetValue(string.Empty));
                                 int lastSepPos = verInfo.LastIndexOf(@"\");
                                 if (lastSepPos > -1)
                                 {
@@ -237,24 +237,24 @@ namespace PhotoshopWrapper
                         // Add cannot hit a duplicate key because each version is visited once.
                         result.Add(version, verInfo);
 
-                        regKeyRoot.Close();
-                        if (regKeyAppFactory != null) regKeyAppFactory.Close();
-                        if (regKeyAppRef != null) regKeyAppRef.Close();
+                        regKeyApp.Close();
+                        if (regKeyCurVer != null) regKeyCurVer.Close();
+                        if (regKeyServer != null) regKeyServer.Close();
                     }
                 }
             }
             catch
             {
                 // Closes the root key early; the finally block closes it again.
-                regKey.Close();
+                regKeyClassesRoot.Close();
             }
             finally
             {
-                if (regKeyRoot != null) regKeyRoot.Close();
-                if (regKeyAppFactory != null) regKeyAppFactory.Close();
-                if (regKeyAppRef != null) regKeyAppRef.Close();
+                if (regKeyApp != null) regKeyApp.Close();
+                if (regKeyCurVer != null) regKeyCurVer.Close();
+                if (regKeyServer != null) regKeyServer.Close();
 
-                regKey.Close();
+                regKeyClassesRoot.Close();
             }
 
             return result;
