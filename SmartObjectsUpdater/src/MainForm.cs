@@ -161,7 +161,7 @@ public sealed class MainForm : Form
         listViewPSD.UseCompatibleStateImageBehavior = false;
         listViewPSD.View = View.Details;
         listViewPSD.SelectedIndexChanged += new EventHandler( OnSelectedIndexChanged_listView );
-        listViewPSD.DoubleClick += new EventHandler( OnDblClick_listViewName );
+        listViewPSD.DoubleClick += new EventHandler( OnDblClick_listViewPSD );
 
         // columnHeaderIcon
         columnHeaderIcon.Text = string.Empty;
@@ -1022,7 +1022,7 @@ public sealed class MainForm : Form
     /// <summary>
     /// On Double Click
     /// </summary>
-    private void OnDblClick_listViewName( object sender, EventArgs e )
+    private void OnDblClick_listViewPSD( object sender, EventArgs e )
     {
         // Open selected file in photoshop
         PhotoshopWrapperManager.RunScript_OpenPSDImage( GetSelectedFile() );
